@@ -1,0 +1,4 @@
+namespace DevExpress.Data.Helpers { }
+namespace DevExpress.Services { }
+namespace DevExpress.Utils { }
+namespace DevExpress.XtraPrinting.Drawing { }
