@@ -54,7 +54,7 @@ namespace DevExpress.XtraMap {
 
         void OnDataRequestCompleted(object sender, RequestCompletedEventArgs e) {
             dataProvider.RaiseLayerItemsGenerating(new LayerItemsGeneratingEventArgs(e.Items, e.Error, e.Cancelled, e.UserState));
-            items.Clear();
+            ClearResults();
             if(e.Items != null)
                 items.AddRange(e.Items);
             if(DataRequestCompleted != null)
